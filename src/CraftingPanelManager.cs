@@ -279,7 +279,7 @@ public class CraftingPanelManager : MonoBehaviour
         {
             for (int k = 0; k < CraftItems[j].Effects.Length; k++)
             {
-                if (CraftItems[j].Effects[k] != Effect.NONE)
+                if (CraftItems[j].Effects[k] != Effect.None)
                 {
                     if (!effects.ContainsKey(CraftItems[j].Effects[k]))
                     {
