@@ -1,0 +1,55 @@
+// The one helper of the tests: the start's build list and typed commands, a fresh game scene, and
+// what the commands printed. Static state lives for the whole run, so tests run one at a time.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+    static bool booted;
+
+    /// <summary>Runs the start's commands, booting it into the menu the first time, and returns what they printed.</summary>
+    public static string Run(params string[] commands)
+    {
+        var printed = new StringWriter();
+        TextWriter before = Console.Out;
+        Console.SetOut(printed);
+        try
+        {
+            if (!booted)
+            {
+                booted = true;
+                Program.Boot();
+            }
+            foreach (string command in commands) Program.Run(command);
+        }
+        finally { Console.SetOut(before); }
+        return printed.ToString();
+    }
+
+    /// <summary>Back to the menu, then Play: a fresh game scene with InventoryManager's lists cleared.</summary>
+    public static string NewGame(int seed = 1)
+    {
+        Run();
+        if (GameObject.Find("Canvas/Play") == null)
+        {
+            SceneManager.LoadScene(0);
+            Run("wait 0.05");
+        }
+        InventoryManager.InventoryItems.Clear();
+        InventoryManager.PotionItems.Clear();
+        InventoryManager.PossibleItems.Clear();
+        InventoryManager.DiscoveredEffects.Clear();
+        UnityEngine.Random.InitState(seed);
+        return Run("click Canvas/Play", "wait 0.05");
+    }
+
+    public static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag);
+
+    public static bool Active(Effect effect) => EffectsManager.Instance.EffectActive(effect);
+
+    public static void Raise(string name, object data = null) => EventManager.RaiseEvent(name, data == null ? null : new GameEventArgs(data));
+}
