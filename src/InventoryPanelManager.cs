@@ -48,12 +48,13 @@ public class InventoryPanelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only OpenInventory is removed here; InventoryClicked stays registered after this object is
-    /// destroyed.
+    /// Both handlers are removed here, so a destroyed panel no longer answers a later scene's
+    /// clicks.
     /// </summary>
     private void OnDestroy()
     {
         EventManager.RemoveListener("OpenInventory", OpenInventory);
+        EventManager.RemoveListener("InventoryClicked", InventoryClicked);
     }
 
     public void ClosePanel()

@@ -37,6 +37,11 @@ public class Pickup : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        EventManager.RemoveListener("Pickup", DoPickup);
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -276,16 +276,18 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Slider callbacks; each one requires its matching slider field to be assigned.
+    /// Slider callbacks; each one requires its matching slider field to be assigned. They set the
+    /// volume through the kept instance, since a menu loaded again wires its sliders to its own
+    /// manager, which destroys itself in Awake.
     /// </summary>
     public void UpdateSoundVolume()
     {
-        SetSoundVolume(soundSlider.value);
+        Instance.SetSoundVolume(soundSlider.value);
     }
 
     public void UpdateMusicVolume()
     {
-        SetMusicVolume(musicSlider.value);
+        Instance.SetMusicVolume(musicSlider.value);
     }
 
     public void SetSoundVolume(float volume)

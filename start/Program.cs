@@ -109,7 +109,7 @@ static class Program
             if (child.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI text) shows += $" text \"{text.text.Replace("\n", "\\n")}\"";
             if (child.GetComponent<Image>() is Image image) shows += (image.sprite != null ? " sprite " + image.sprite.name : "") + Colour(image.color);
             if (child.GetComponent<Slider>() is Slider slider) shows += $" value {slider.value:0.00}";
-            if (child is RectTransform rect && child.parent.GetComponent<LayoutGroup>() != null) shows += $" rect {rect.anchoredPosition} size {rect.sizeDelta}";
+            if (child is RectTransform rect && rect.sizeDelta != Vector2.zero) shows += $" rect {rect.anchoredPosition} size {rect.sizeDelta}";
             Console.WriteLine(at + shows);
             LookUi(child, at);
         }

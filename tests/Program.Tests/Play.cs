@@ -30,15 +30,18 @@ static class Play
         return printed.ToString();
     }
 
+    /// <summary>Loads the menu scene from the build list and returns what it printed.</summary>
+    public static string Menu()
+    {
+        Run();
+        SceneManager.LoadScene(0);
+        return Run("wait 0.05");
+    }
+
     /// <summary>Back to the menu, then Play: a fresh game scene with InventoryManager's lists cleared.</summary>
     public static string NewGame(int seed = 1)
     {
-        Run();
-        if (GameObject.Find("Canvas/Play") == null)
-        {
-            SceneManager.LoadScene(0);
-            Run("wait 0.05");
-        }
+        Menu();
         InventoryManager.InventoryItems.Clear();
         InventoryManager.PotionItems.Clear();
         InventoryManager.PossibleItems.Clear();
