@@ -58,6 +58,7 @@ public class NauseaCamera : MonoBehaviour
         {
             // The new swing starts from the current angle, so the sway begins without a jump.
             startTilt = transform.rotation.eulerAngles.z;
+            elapsedTiltTime = 0f;
             left = !left;
             if (left)
                 endTilt = TiltAngle;
@@ -68,6 +69,7 @@ public class NauseaCamera : MonoBehaviour
         {
             // On the frame nausea ends, the camera eases from where it stands back to upright.
             startTilt = transform.rotation.eulerAngles.z;
+            elapsedTiltTime = 0f;
             endTilt = 0f;
         }
         else if (doingTilt && lastFrameNausea)
@@ -75,6 +77,7 @@ public class NauseaCamera : MonoBehaviour
             // Starting each swing from the last target keeps a full swing at 2*TiltAngle.
             if (elapsedTiltTime > TiltTime)
             {
+                startTilt = endTilt;
                 left = !left;
                 if (left)
                     endTilt = TiltAngle;
@@ -88,9 +91,9 @@ public class NauseaCamera : MonoBehaviour
         }
 
         // Clamped because elapsed time keeps growing once nausea ends, and the angle should stay
-        // at 0.
+        // at 0. LerpAngle takes the short way, since eulerAngles gives a left tilt as 337.5.
         float t = Mathf.Clamp01(elapsedTiltTime / TiltTime);
-        float angle = Mathf.Lerp(startTilt, endTilt, t);
+        float angle = Mathf.LerpAngle(startTilt, endTilt, t);
         transform.rotation = Quaternion.AngleAxis(angle, new Vector3(0f, 0f, 1f));
 
 

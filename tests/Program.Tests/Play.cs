@@ -2,6 +2,7 @@
 // what the commands printed. Static state lives for the whole run, so tests run one at a time.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -48,6 +49,13 @@ static class Play
         InventoryManager.DiscoveredEffects.Clear();
         UnityEngine.Random.InitState(seed);
         return Run("click Canvas/Play", "wait 0.05");
+    }
+
+    /// <summary>Puts the potion first in the inventory, opens the inventory and clicks it.</summary>
+    public static string Drink(string potion)
+    {
+        InventoryManager.InventoryItems.Insert(0, InventoryManager.PotionItems.First(p => p.Name == potion));
+        return Run("press I", "click Canvas/InventoryPanel/Interior/Slot0");
     }
 
     public static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag);
