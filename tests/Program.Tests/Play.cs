@@ -13,7 +13,13 @@ static class Play
     static bool booted;
 
     /// <summary>Runs the start's commands, booting it into the menu the first time, and returns what they printed.</summary>
-    public static string Run(params string[] commands)
+    public static string Run(params string[] commands) => Capture(() =>
+    {
+        foreach (string command in commands) Program.Run(command);
+    });
+
+    /// <summary>What the action printed.</summary>
+    public static string Capture(Action action)
     {
         var printed = new StringWriter();
         TextWriter before = Console.Out;
@@ -25,7 +31,7 @@ static class Play
                 booted = true;
                 Program.Boot();
             }
-            foreach (string command in commands) Program.Run(command);
+            action();
         }
         finally { Console.SetOut(before); }
         return printed.ToString();
