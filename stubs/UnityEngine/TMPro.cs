@@ -7,7 +7,7 @@ namespace TMPro
 {
     public class TextMeshProUGUI : MonoBehaviour
     {
-        public const float CharacterWidth = 10f, LineHeight = 20f;
+        const float CharacterWidth = 10f, LineHeight = 20f;
         public string text = "";
 
         public float preferredWidth => text.Split('\n').Max(line => line.Length) * CharacterWidth;
