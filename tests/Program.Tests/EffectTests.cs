@@ -6,20 +6,12 @@ public class EffectTests
 {
     static Transform Player => Play.Tagged("Player").transform;
     static Camera Camera => Camera.main;
-    static Enemy Ghost => Play.Tagged("Enemy").GetComponent<Enemy>();
 
-    /// <summary>A fresh game with the ghost sent to stand still at a far corner.</summary>
+    /// <summary>A fresh game with the ghost standing at a far corner.</summary>
     static Enemy NewGame()
     {
         Play.NewGame();
-        Place(Ghost, new Vector3(90f, 90f));
-        return Ghost;
-    }
-
-    static void Place(Enemy ghost, Vector3 at)
-    {
-        ghost.transform.position = ghost.targetPosition = at;
-        ghost.waitTime = 1000f;
+        return Play.PlaceGhost(new Vector3(90f, 90f));
     }
 
     static float Walked(string key)
@@ -107,7 +99,7 @@ public class EffectTests
         Player.position = new Vector3(10f, 0f);
         Play.Drink("Compass Potion");
         Play.Drink("Detect Undead Potion");
-        Place(ghost, new Vector3(10f, 30f));
+        Play.PlaceGhost(new Vector3(10f, 30f));
         Play.Run("wait 0.1");
         var loopArrow = GameObject.Find("Compass Compass/Arrow").transform;
         var ghostArrow = GameObject.Find("DetectUndead Compass/Arrow").transform;

@@ -12,14 +12,6 @@ public class GameTests
     static Item Item(string name) => InventoryManager.PossibleItems.Concat(InventoryManager.PotionItems).Concat(Object.FindObjectsOfType<Pickup>().Select(p => p.GivenItem)).First(i => i.Name == name);
     static string[] Inventory => InventoryManager.InventoryItems.Select(i => i.Name).ToArray();
 
-    /// <summary>Sends the ghost to a far corner, so that it leaves the test alone.</summary>
-    static Enemy GhostAway()
-    {
-        var ghost = Play.Tagged("Enemy").GetComponent<Enemy>();
-        ghost.transform.position = ghost.targetPosition = new Vector3(90f, 90f);
-        return ghost;
-    }
-
     [Fact]
     public void MenuPlaysTheTitleSetsVolumesFromTheSlidersAndExitEnds()
     {
@@ -61,7 +53,7 @@ public class GameTests
     public void WasdWalksAndTurnsThePlayerAtTwoTilesASecondAndTheCameraLags()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         Play.Run("hold D 1");
         Assert.Equal(2f, Player.position.x, 2);
         Assert.Equal(270f, Player.rotation.eulerAngles.z, 1);
@@ -79,7 +71,7 @@ public class GameTests
     public void NightFallsAfterTheCycleWithItsMusicAndDayReturns()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         var player = Player.GetComponent<PlayerController>();
         player.cycleTime = 2f;
         player.transitionTime = 1f;
@@ -98,7 +90,7 @@ public class GameTests
     public void SpaceGathersTheRedIngredientAndItRespawns()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         var pickup = Object.FindObjectsOfType<Pickup>().First();
         pickup.RespawnTime = 1f;
         var sprite = pickup.GetComponent<SpriteRenderer>();
@@ -124,7 +116,7 @@ public class GameTests
     public void CraftingInsideTheLoopFillsSlotsShowsSharedEffectsAndCrafts()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         Player.position = new Vector3(5f, 5f);
         Play.Run("wait 0.1", "press C");
         Assert.False(Shown("Canvas/CraftingPanel"));
@@ -159,7 +151,7 @@ public class GameTests
     public void InventoryOpensAnywhereShowsTooltipsDiscardsIngredientsAndDrinksPotions()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         Player.position = new Vector3(5f, 5f);
         InventoryManager.InventoryItems.Add(Item("Haste Potion"));
         InventoryManager.DiscoveredEffects.Add(Effect.Compass);
@@ -187,7 +179,7 @@ public class GameTests
     public void TutorialWalksThroughItsSixMessagesAndHidesOutsideTheLoop()
     {
         Play.NewGame();
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         var seen = new System.Collections.Generic.List<string> { Text("Canvas/Tutorial/text") };
         foreach (string step in new[] { "press C", "click Canvas/CraftingPanel/Inventory/Slot0", "click Canvas/CraftingPanel/Inventory/Slot0", "click Canvas/CraftingPanel/CraftIt", "press C", "press I", "click Canvas/InventoryPanel/Interior/Slot0" })
         {
@@ -219,7 +211,7 @@ public class GameTests
         Assert.True(Shown("Canvas/Play"));
         InventoryManager.InventoryItems.Clear();
         Assert.Contains("sound: Day", Play.Run("click Canvas/Play", "wait 0.1"));
-        GhostAway();
+        Play.PlaceGhost(new Vector3(90f, 90f));
         Play.Run("press I", "click Canvas/InventoryPanel/Interior/Slot0");
         Assert.Equal(new[] { "Gravel" }, Inventory);
     }

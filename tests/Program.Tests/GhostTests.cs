@@ -4,7 +4,6 @@ using Xunit;
 public class GhostTests
 {
     static Transform Player => Play.Tagged("Player").transform;
-    static Enemy Ghost => Play.Tagged("Enemy").GetComponent<Enemy>();
     static readonly Vector3 Out = new Vector3(40.5f, 40.5f);
 
     /// <summary>A fresh game with the player out of the loop at Out and the ghost standing at ghostAt.</summary>
@@ -12,14 +11,7 @@ public class GhostTests
     {
         Play.NewGame();
         Player.position = Out;
-        Place(ghostAt);
-        return Ghost;
-    }
-
-    static void Place(Vector3 at)
-    {
-        Ghost.transform.position = Ghost.targetPosition = at;
-        Ghost.waitTime = 1000f;
+        return Play.PlaceGhost(ghostAt);
     }
 
     static float Alpha(GameObject go) => go.GetComponent<SpriteRenderer>().color.a;
@@ -41,13 +33,13 @@ public class GhostTests
         var ghost = NewGame(Out + new Vector3(12f, 0f));
         Play.Run("wait 0.05");
         Assert.Equal(Out + new Vector3(12f, 0f), ghost.targetPosition);
-        Place(Out + new Vector3(6f, 0f));
+        Play.PlaceGhost(Out + new Vector3(6f, 0f));
         Play.Run("wait 0.05");
         Assert.Equal(Out, ghost.targetPosition);
 
         var tree = GameObject.FindGameObjectWithTag("Tree");
         tree.transform.position = Out + new Vector3(3f, 0f);
-        Place(Out + new Vector3(6f, 0f));
+        Play.PlaceGhost(Out + new Vector3(6f, 0f));
         Play.Run("wait 0.05");
         Assert.Equal(Out + new Vector3(6f, 0f), ghost.targetPosition);
     }
@@ -62,7 +54,7 @@ public class GhostTests
         Assert.InRange(ghost.transform.position.magnitude, 2.4f, 2.6f);
         Assert.Null(GameObject.Find("Canvas/LoseScreen"));
 
-        Place(new Vector3(-60f, 60f));
+        Play.PlaceGhost(new Vector3(-60f, 60f));
         ghost.targetPosition = new Vector3(-40f, 60f);
         Play.Run("wait 1");
         Assert.Equal(-59f, ghost.transform.position.x, 2);
@@ -76,12 +68,12 @@ public class GhostTests
     {
         NewGame(Out + new Vector3(6f, 6f));
         Assert.Contains("sound: Ghost", Play.Run("wait 0.05"));
-        Place(new Vector3(-60f, -60f));
+        Play.PlaceGhost(new Vector3(-60f, -60f));
         Assert.Contains("sound: Day", Play.Run("wait 0.05"));
         Play.Raise("ApplyEffect", new RaiseEffectArgs(Effect.NightTime, 100f));
-        Place(Out + new Vector3(0f, 9f));
+        Play.PlaceGhost(Out + new Vector3(0f, 9f));
         Assert.Contains("sound: GhostNight", Play.Run("wait 0.05"));
-        Place(new Vector3(-60f, -60f));
+        Play.PlaceGhost(new Vector3(-60f, -60f));
         Assert.Contains("sound: Night", Play.Run("wait 0.05"));
         Assert.Contains("sound: GhostNight", Play.Drink("Delusion Potion") + Play.Run("wait 0.05"));
     }
@@ -98,14 +90,14 @@ public class GhostTests
         Play.Drink("Freeze Potion");
         Play.Run("wait 0.05");
         Assert.NotNull(GameObject.Find("Player/FreezeLoop"));
-        Place(Out + new Vector3(2f, 0f));
+        Play.PlaceGhost(Out + new Vector3(2f, 0f));
         ghost.targetPosition = Out;
         Play.Run("wait 1");
         Assert.Equal(Out + new Vector3(2f, 0f), ghost.transform.position);
         EffectsManager.Instance.DisableEffect(Effect.Freeze);
 
         Play.Drink("Invisibility Potion");
-        Place(Out + new Vector3(6f, 0f));
+        Play.PlaceGhost(Out + new Vector3(6f, 0f));
         Play.Run("wait 0.05");
         Assert.Equal(Out + new Vector3(6f, 0f), ghost.targetPosition);
     }

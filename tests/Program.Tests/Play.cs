@@ -64,6 +64,15 @@ static class Play
         return Run("press I", "click Canvas/InventoryPanel/Interior/Slot0");
     }
 
+    /// <summary>Puts the ghost at a point and has it stand there until it sees the player or is lured.</summary>
+    public static Enemy PlaceGhost(Vector3 at)
+    {
+        var ghost = Tagged("Enemy").GetComponent<Enemy>();
+        ghost.transform.position = ghost.targetPosition = at;
+        ghost.waitTime = 1000f;
+        return ghost;
+    }
+
     public static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag);
 
     public static bool Active(Effect effect) => EffectsManager.Instance.EffectActive(effect);
