@@ -123,4 +123,16 @@ public class Pickup : MonoBehaviour
             }
         }
     }
+
+    private void OnTriggerExit2D(Collider2D collision)
+    {
+        // Leaving the trigger, by walking or by teleport, ends the range as a stay frame out of
+        // reach does.
+        if (collision.tag == "Player" && pickable)
+        {
+            spriteRenderer.color = Color.white;
+            EventManager.RaiseEvent("PickupLeft", new GameEventArgs(this));
+            pickable = false;
+        }
+    }
 }

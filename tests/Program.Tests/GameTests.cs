@@ -102,6 +102,11 @@ public class GameTests
         Player.position = pickup.transform.position + new Vector3(0.5f, 0f);
         Play.Run("wait 0.1");
         Assert.Equal(Color.red, sprite.color);
+        Player.position = pickup.transform.position + new Vector3(500f, 0f);
+        Play.Run("wait 0.1", "press Space");
+        Assert.Equal(2, Inventory.Length);
+        Player.position = pickup.transform.position + new Vector3(0.5f, 0f);
+        Play.Run("wait 0.1");
         Assert.Contains("sound: Pickup", Play.Run("press Space"));
         Assert.Equal(pickup.GivenItem.Name, Inventory.Last());
         Assert.False(sprite.enabled);
