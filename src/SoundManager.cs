@@ -247,9 +247,10 @@ public class SoundManager : MonoBehaviour
             }
         }
 
-        // A new random wait starts whenever musicSource is silent and no wait is running; when the
-        // wait elapses, ChooseSong crossfades in a random song.
-        if (!delaying && !musicSource.Source.isPlaying)
+        // A new random wait starts whenever musicSource is silent, no crossfade is bringing in a
+        // track and no wait is running; when the wait elapses, ChooseSong crossfades in a random
+        // song.
+        if (!delaying && !musicSource.Source.isPlaying && !fadeIn)
         {
             delayElapsed = 0.0f;
             delayTime = UnityEngine.Random.Range(30.0f, 60.0f);
@@ -388,6 +389,8 @@ public class SoundManager : MonoBehaviour
         {
             if (item.Name == name)
             {
+                // Music that is asked for ends any silent wait, so no random song replaces it.
+                delaying = false;
                 if (fade)
                 {
                     newMusicSource.CurrentFile = item;

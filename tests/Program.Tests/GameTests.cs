@@ -47,6 +47,12 @@ public class GameTests
         Assert.Equal(50, pickups.Length);
         Assert.Equal(15, pickups.Select(p => p.GivenItem).Distinct().Count());
         Assert.All(pickups.Skip(15), p => Assert.InRange(p.transform.position.magnitude, p.minDistanceFromOrigin, p.maxDistanceFromOrigin));
+
+        // The title ends and a silent wait begins before Play; the day music keeps playing.
+        Play.Menu();
+        Play.Run("wait 61", "click Canvas/Play", "wait 0.05");
+        Play.PlaceGhost(new Vector3(90f, 90f));
+        Assert.DoesNotMatch("sound: (Title|Day|Night|Ghost)", Play.Run("wait 60"));
     }
 
     [Fact]
