@@ -53,8 +53,10 @@ public class Compass : MonoBehaviour
             }
         }
 
-        if (target == null)
+        // With no target or no player there is nothing to point at, so the arrow is hidden.
+        if (target == null || player == null)
         {
+            spriteRenderer.enabled = false;
             return;
         }
 

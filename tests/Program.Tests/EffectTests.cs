@@ -110,6 +110,9 @@ public class EffectTests
         EffectsManager.Instance.DisableEffect(Effect.Compass);
         Play.Run("wait 0.1");
         Assert.False(loopArrow.GetComponent<SpriteRenderer>().enabled);
+        ghost.GetComponent<SpriteAnimationController>().SetAnimation("KILL_ME");
+        Play.Run("wait 0.1");
+        Assert.False(ghostArrow.GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
