@@ -56,9 +56,9 @@ public class SpriteAnimationController : MonoBehaviour
         {
             frameElapsedTime -= currentAnimation.AnimationFrames[frameNum].Length;
             frameNum++;
-            // Passing the last frame hands over to NextAnimation unless it is "N/A", in which case
-            // the modulo wraps back to frame 0.
-            if (frameNum == currentAnimation.AnimationFrames.Count && currentAnimation.NextAnimation != "N/A")
+            // Passing the last frame hands over to NextAnimation unless it is "N/A" or the animation
+            // itself, in which case the modulo wraps back to frame 0.
+            if (frameNum == currentAnimation.AnimationFrames.Count && currentAnimation.NextAnimation != "N/A" && currentAnimation.NextAnimation != currentAnimation.Name)
             {
                 // End of animation - change to next animation
                 SetAnimation(currentAnimation.NextAnimation);

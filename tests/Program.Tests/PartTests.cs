@@ -80,6 +80,10 @@ public class PartTests
         Play.Run("wait 0.1");
         Assert.Equal("Float", animator.CurrentAnimation());
         Assert.Equal("Ghost 0", sprite.sprite.name);
+        blink.NextAnimation = "Blink";
+        animator.SetAnimation("Blink");
+        Assert.Equal("", Play.Run("wait 0.5"));
+        Assert.Equal("Blink", animator.CurrentAnimation());
 
         Assert.Contains("Failed to find animation: Dance", Play.Capture(() => animator.SetAnimation("Dance")));
         Assert.Null(sprite.sprite);
