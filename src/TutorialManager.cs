@@ -2,9 +2,9 @@
  * Walks the player through a fixed tutorial by chaining EventManager listeners. Each handler shows
  * the next message in a box sized to fit, registers the handler for the next step and asks for its
  * own removal. The order is OpenCrafting, ItemCrafted with a Compass Potion, CloseCrafting,
- * OpenInventory, EnableMovement, then PlayerLeftCircle, which hides the box and disables the
- * component. Removal is deferred: RemoveListener only records the pair, and Update unregisters it
- * on a later frame.
+ * OpenInventory, EnableMovement, then PlayerLeftCircle, which hides the box; the component
+ * disables itself once that last listener is gone. Removal is deferred: RemoveListener only records
+ * the pair, and Update unregisters it on a later frame.
  */
 using TMPro;
 using UnityEngine;
@@ -50,6 +50,8 @@ public class TutorialManager : MonoBehaviour
         if (toRemove.Event != null && toRemove.Event != "")
         {
             EventManager.RemoveListener(toRemove.Event, toRemove.Function);
+            // Disabled only after the last step's listener is removed, or Update would never run it.
+            if (toRemove.Event == "PlayerLeftCircle") enabled = false;
             toRemove.Event = "";
         }
     }
@@ -146,7 +148,6 @@ public class TutorialManager : MonoBehaviour
     {
         RemoveListener("PlayerLeftCircle", PlayerLeftCircle);
         HideTutorial();
-        enabled = false;
         return false;
     }
 }
