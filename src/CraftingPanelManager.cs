@@ -201,16 +201,16 @@ public class CraftingPanelManager : MonoBehaviour
         for (int i = 0; i < InventoryPanel.transform.childCount; i++)
         {
             var child = InventoryPanel.transform.GetChild(i);
-            Button image = child.GetComponent<Button>();
+            Button button = child.GetComponent<Button>();
 
             // One inventory button per item; buttons past the item count are hidden.
             child.gameObject.SetActive(i < InventoryManager.InventoryItems.Count);
 
             if (i < InventoryManager.InventoryItems.Count)
             {
-                image.image.sprite = InventoryManager.InventoryItems[i].Icon;
+                button.image.sprite = InventoryManager.InventoryItems[i].Icon;
 
-                var tooltip = image.GetComponent<DisplayTooltip>();
+                var tooltip = button.GetComponent<DisplayTooltip>();
                 if (InventoryManager.InventoryItems[i].isPotion)
                 {
                     // A potion's name comes only from its first effect.
@@ -230,7 +230,7 @@ public class CraftingPanelManager : MonoBehaviour
             }
             else
             {
-                image.image.sprite = null;
+                button.image.sprite = null;
             }
         }
 
