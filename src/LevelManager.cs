@@ -40,10 +40,10 @@ public class LevelManager : MonoBehaviour
         {
             for (int y = -mapSize; y <= mapSize; y++)
             {
-                GameObject tile = Instantiate(TilePrefab, new Vector3(x, y, 0), Quaternion.identity, TileContainer.transform);
+                Instantiate(TilePrefab, new Vector3(x, y, 0), Quaternion.identity, TileContainer.transform);
             }
         }
-        GameObject loop = Instantiate(LoopPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity, DecorationContainer.transform);
+        Instantiate(LoopPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity, DecorationContainer.transform);
 
         PlaceItems();
     }
@@ -67,21 +67,21 @@ public class LevelManager : MonoBehaviour
         {
             Quaternion rot = Quaternion.AngleAxis(Random.Range(0f, 360f), new Vector3(0f, 0f, 1f));
             Vector2 pos = new Vector2(x, -mapSize + 1);
-            GameObject tree = Instantiate(TreePrefab, pos, rot, TileContainer.transform);
+            Instantiate(TreePrefab, pos, rot, TileContainer.transform);
             
             rot = Quaternion.AngleAxis(Random.Range(0f, 360f), new Vector3(0f, 0f, 1f));
             pos = new Vector2(x, mapSize - 1);
-            tree = Instantiate(TreePrefab, pos, rot, TileContainer.transform);
+            Instantiate(TreePrefab, pos, rot, TileContainer.transform);
         }
         for (int y = -mapSize + 3; y <= mapSize - 3; y += 2)
         {
             Quaternion rot = Quaternion.AngleAxis(Random.Range(0f, 360f), new Vector3(0f, 0f, 1f));
             Vector2 pos = new Vector2(-mapSize + 1, y);
-            GameObject tree = Instantiate(TreePrefab, pos, rot, TileContainer.transform);
+            Instantiate(TreePrefab, pos, rot, TileContainer.transform);
 
             rot = Quaternion.AngleAxis(Random.Range(0f, 360f), new Vector3(0f, 0f, 1f));
             pos = new Vector2(mapSize - 1, y);
-            tree = Instantiate(TreePrefab, pos, rot, TileContainer.transform);
+            Instantiate(TreePrefab, pos, rot, TileContainer.transform);
         }
 
         // Each tree removes itself and its 8 neighbours from the candidates, so trees never touch
@@ -99,7 +99,7 @@ public class LevelManager : MonoBehaviour
                 }
             }
             Quaternion rot = Quaternion.AngleAxis(Random.Range(0f, 360f), new Vector3(0f, 0f, 1f));
-            GameObject tree = Instantiate(TreePrefab, pos, rot, TileContainer.transform);
+            Instantiate(TreePrefab, pos, rot, TileContainer.transform);
         }
 
         // Places one of each prefab first, so every kind appears at least once before the random
@@ -109,7 +109,7 @@ public class LevelManager : MonoBehaviour
             int index = Random.Range(0, ValidPositions.Count);
             Vector2 pos = ValidPositions[index];
             ValidPositions.RemoveAt(index);
-            GameObject item = Instantiate(ObjectPrefabs[i], pos, Quaternion.identity, DecorationContainer.transform);
+            Instantiate(ObjectPrefabs[i], pos, Quaternion.identity, DecorationContainer.transform);
         }
 
         // The extra items bring the total to ItemsToPlace; if ItemsToPlace is smaller than the
@@ -136,7 +136,7 @@ public class LevelManager : MonoBehaviour
             } while (dist < p.minDistanceFromOrigin || dist > maxDistFromOrigin);
 
             ValidPositions.Remove(pos);
-            GameObject item = Instantiate(ObjectPrefabs[prefab], pos, Quaternion.identity, DecorationContainer.transform);
+            Instantiate(ObjectPrefabs[prefab], pos, Quaternion.identity, DecorationContainer.transform);
         }
     }
 
