@@ -59,8 +59,8 @@ public class FlexibleGridLayout : LayoutGroup
 
         // Takes each column's share of spacing and padding; with 3 columns, width 300 and spacing
         // 10, each cell is 100 minus 6.67, about 93.3.
-        float cellWidth = (parentWidth / (float)columns) - (spacing.x / ((float)columns / (float)(columns - 1))) - (padding.left / (float)columns) - (padding.right / (float)columns);
-        float cellHeight = (parentHeight / (float)rows) - (spacing.y / ((float)rows / (float)(rows - 1))) - (padding.top / (float)rows) - (padding.bottom / (float)rows);
+        float cellWidth = (parentWidth / columns) - (spacing.x / ((float)columns / (columns - 1))) - (padding.left / (float)columns) - (padding.right / (float)columns);
+        float cellHeight = (parentHeight / rows) - (spacing.y / ((float)rows / (rows - 1))) - (padding.top / (float)rows) - (padding.bottom / (float)rows);
 
         cellSize.x = fitX ? cellWidth : cellSize.x;
         cellSize.y = fitY ? cellHeight : cellSize.y;

@@ -189,7 +189,7 @@ public class PlayerController : MonoBehaviour
                 movement = Vector2.zero;
 
             Vector2 displacement = movement * tilesPerSecond * speedMultiplier * Time.deltaTime;
-            Vector2 position = (Vector2)transform.position;
+            Vector2 position = transform.position;
             position += displacement;
             transform.position = position;
             if (movement.sqrMagnitude > 0)
