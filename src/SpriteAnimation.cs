@@ -4,7 +4,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 [System.Serializable]
 [CreateAssetMenu(fileName = "Animation", menuName = "Sprite Animation", order = 1)]

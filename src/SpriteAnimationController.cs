@@ -5,7 +5,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class SpriteAnimationController : MonoBehaviour
 {

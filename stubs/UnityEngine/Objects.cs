@@ -263,13 +263,3 @@ namespace UnityEngine
         public int order { get; set; }
     }
 }
-
-namespace UnityEngine.Serialization
-{
-    /// <summary>Stand-in for Unity's field rename marker; nothing reads it here.</summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
-}
