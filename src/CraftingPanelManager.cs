@@ -179,11 +179,11 @@ public class CraftingPanelManager : MonoBehaviour
         builder.Append(i.Name);
         builder.Append('\n');
         // Undiscovered effects stay hidden, so the tooltip shows a placeholder per unknown slot.
-        for (int i2 = 0; i2 < i.Effects.Length; i2++)
+        for (int j = 0; j < i.Effects.Length; j++)
         {
-            if (InventoryManager.DiscoveredEffects.Contains(i.Effects[i2]))
+            if (InventoryManager.DiscoveredEffects.Contains(i.Effects[j]))
             {
-                builder.Append(i.Effects[i2].ToString().SpaceIt());
+                builder.Append(i.Effects[j].ToString().SpaceIt());
                 builder.Append('\n');
             }
             else
@@ -440,10 +440,10 @@ public class CraftingPanelManager : MonoBehaviour
             {
                 // Other effects give the potion named after the effect plus " Potion", looked up
                 // in PotionItems; no match gives nothing.
-                string Itemname = CurrentEffects[i].ToString().SpaceIt() + " Potion";
+                string ItemName = CurrentEffects[i].ToString().SpaceIt() + " Potion";
                 for (int j = 0; j < InventoryManager.PotionItems.Count; j++)
                 {
-                    if (InventoryManager.PotionItems[j].Name == Itemname)
+                    if (InventoryManager.PotionItems[j].Name == ItemName)
                     {
                         InventoryManager.InventoryItems.Add(InventoryManager.PotionItems[j]);
                         EventManager.RaiseEvent("ItemCrafted", new GameEventArgs(InventoryManager.PotionItems[j]));
